@@ -1,0 +1,5 @@
+namespace DorlaVex {
+	public sealed class PosSizeFlyout {
+		public PosSizeFlyout() { }
+	}
+}

@@ -1,0 +1,4 @@
+namespace DorlaVex {
+    public partial class App : System.Windows.Application {
+    }
+}

@@ -1,0 +1,184 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using System.Windows;
+using Microsoft.Win32;
+
+namespace ElviVo
+{
+    public partial class MatClass
+    {
+        public MatClass()
+        {
+            MatCopyFrom(inputMatOrg);
+        }
+        public void Default()
+        {
+            MatMakeCopyFrom(inputMatOrg);
+        }
+
+        static string[, , , , , , , , , , ,] inputMatOrg;
+        public string[, , , , , , , , , , ,] inputMat = new string[2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2];
+        public string[, , , , , , , , , , ,] makeMat = new string[2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2];
+
+        public void MatCopyFrom(string[, , , , , , , , , , ,] fromMat)
+        {
+            for (int z1 = 0; z1 < 2; z1++) for (int z2 = 0; z2 < 2; z2++) for (int z3 = 0; z3 < 2; z3++) for (int z4 = 0; z4 < 2; z4++) for (int z5 = 0; z5 < 2; z5++)
+                            for (int z6 = 0; z6 < 2; z6++) for (int z7 = 0; z7 < 2; z7++) for (int z8 = 0; z8 < 2; z8++) for (int z9 = 0; z9 < 2; z9++) for(int z0=0;z0<2;z0++)
+                                        for (int za = 0; za < 2; za++) for (int zb = 0; zb < 2; zb++)
+                                        {
+                                            inputMat[z1, z2, z3, z4, z5, z6, z7, z8, z9, z0, za, zb] = fromMat[z1, z2, z3, z4, z5, z6, z7, z8, z9, z0, za, zb];
+                                        }
+        }
+        public void MatMakeCopyFrom(string[, , , , , , , , , , ,] fromMat)
+        {
+            for (int z1 = 0; z1 < 2; z1++) for (int z2 = 0; z2 < 2; z2++) for (int z3 = 0; z3 < 2; z3++) for (int z4 = 0; z4 < 2; z4++) for (int z5 = 0; z5 < 2; z5++)
+                            for (int z6 = 0; z6 < 2; z6++) for (int z7 = 0; z7 < 2; z7++) for (int z8 = 0; z8 < 2; z8++) for (int z9 = 0; z9 < 2; z9++)
+                                        for(int z0=0;z0<2;z0++) for (int za = 0; za < 2; za++) for (int zb = 0; zb < 2; zb++)
+                                        {
+                                            makeMat[z1, z2, z3, z4, z5, z6, z7, z8, z9, z0, za, zb] = fromMat[z1, z2, z3, z4, z5, z6, z7, z8, z9, z0, za, zb];
+                                        }
+        }
+
+        public void MatCopyTo(string[,,,,,,,,,,,] fromMat)
+        {
+            for (int z1 = 0; z1 < 2; z1++) for (int z2 = 0; z2 < 2; z2++) for (int z3 = 0; z3 < 2; z3++) for (int z4 = 0; z4 < 2; z4++) for (int z5 = 0; z5 < 2; z5++)
+                            for (int z6 = 0; z6 < 2; z6++) for (int z7 = 0; z7 < 2; z7++) for (int z8 = 0; z8 < 2; z8++) for (int z9 = 0; z9 < 2; z9++)
+                                        for(int z0=0;z0<2;z0++) for (int za = 0; za < 2; za++) for (int zb = 0; zb < 2; zb++)
+                                        {
+                                            fromMat[z1, z2, z3, z4, z5, z6, z7, z8, z9,z0, za, zb] = inputMat[z1, z2, z3, z4, z5, z6, z7, z8, z9, z0, za, zb];
+                                        }
+        }
+
+        List<string> buffer = new List<string>();
+
+        public void CopyFromMat()
+        {
+            buffer.Clear();
+            for (int z1 = 0; z1 < 2; z1++) for (int z2 = 0; z2 < 2; z2++) for (int z3 = 0; z3 < 2; z3++) for (int z4 = 0; z4 < 2; z4++) for (int z5 = 0; z5 < 2; z5++)
+                            for (int z6 = 0; z6 < 2; z6++) for (int z7 = 0; z7 < 2; z7++) for (int z8 = 0; z8 < 2; z8++) for (int z9 = 0; z9 < 2; z9++)
+                                        for(int z0=0;z0<2;z0++) for (int za = 0; za < 2; za++) for (int zb = 0; zb < 2; zb++)
+                                        {
+                                            buffer.Add(inputMat[z1, z2, z3, z4, z5, z6, z7, z8, z9,z0, za, zb]);
+                                        }
+        }
+
+        public void CopyToMat()
+        {
+            int zc = 0;
+            for (int z2 = 0; z2 < 2; z2++) for (int z3 = 0; z3 < 2; z3++) for (int z4 = 0; z4 < 2; z4++) for (int z5 = 0; z5 < 2; z5++)
+                            for (int z6 = 0; z6 < 2; z6++) for (int z7 = 0; z7 < 2; z7++) for (int z8 = 0; z8 < 2; z8++) for (int z9 = 0; z9 < 2; z9++)
+                                        for (int z0 = 0; z0 < 2; z0++) for (int za = 0; za < 2; za++) for (int zb = 0; zb < 2; zb++) for (int z1 = 0; z1 < 2; z1++)
+                                        {
+                                            inputMat[z2, z3, z4, z5, z6, z7, z8, z9, z0, za, zb, z1] = buffer[zc++];
+                                        }
+        }
+        public matKey keySet(string st) {
+            matKey key = new matKey();
+            for (int z2 = 0; z2 < 2; z2++) for (int z3 = 0; z3 < 2; z3++) for (int z4 = 0; z4 < 2; z4++) for (int z5 = 0; z5 < 2; z5++) for (int z6 = 0; z6 < 2; z6++)
+                                    for (int z7 = 0; z7 < 2; z7++)  for (int z8 = 0; z8 < 2; z8++)  for (int z9 = 0; z9 < 2; z9++) for (int z0 = 0; z0 < 2; z0++)
+                                                for(int za = 0; za < 2; za++) for (int zb = 0; zb < 2; zb++) for(int z1 = 0; z1 < 2; z1++) {
+                        if(string.Compare(inputMat[z2, z3, z4, z5, z6, z7, z8, z9, z0, za, zb, z1], st) == 0)
+                        {
+                            key.R6 = z2==1;
+                            key.L6 = z3==1;
+                            key.L1 = z4==1;
+                            key.L2 = z5==1;
+                            key.L3 = z6==1;
+                            key.L4 = z7==1;
+                            key.L5 = z8 == 1;
+                            key.R1 = z9 == 1;
+                            key.R2 = z0 == 1;
+                            key.R3 = za == 1;
+                            key.R4 = zb == 1;
+                            key.R5 = z1 == 1;
+                            return key;
+                        }
+                    }
+            return key;
+        }
+
+        public async Task<bool> MatRead(bool def)
+        {
+            return await MatReadOrg(def);
+        }
+        public async Task MatWerite(bool def)
+        {
+            await MatWriteOrg(def);
+        }
+
+
+        private async Task<bool> MatReadOrg(bool def)
+        {
+            var serializer = new System.Xml.Serialization.XmlSerializer(typeof(List<string>));
+            System.IO.FileStream fs;
+            if (def)
+            {
+                try
+                {
+                    fs = new System.IO.FileStream(AppDomain.CurrentDomain.BaseDirectory + "Mat.xml", System.IO.FileMode.Open);
+                }
+                catch
+                {
+                    return false;
+                }
+            }
+            else
+            {
+                OpenFileDialog ofd = new OpenFileDialog();
+                ofd.DefaultExt = ".xml";
+                ofd.Filter = "*.xml|*.xml";
+
+                var res = ofd.ShowDialog();
+                if (res == false) return false;
+
+                fs = new System.IO.FileStream(ofd.FileName, System.IO.FileMode.Open);
+            }
+            try
+            {
+                var sw = new System.IO.StreamReader(fs);
+                buffer = (List<string>)serializer.Deserialize(sw);
+                fs.Dispose();
+            }
+            catch (System.IO.FileNotFoundException)
+            { }
+            return true;
+        }
+
+        private async Task MatWriteOrg(bool def)
+        {
+            string str = string.Empty;
+            try
+            {
+                var serializer = new System.Xml.Serialization.XmlSerializer(typeof(List<string>));
+                System.IO.FileStream fs;
+                if (def)
+                {
+                    fs = new System.IO.FileStream(AppDomain.CurrentDomain.BaseDirectory + "Mat.xml", System.IO.FileMode.Create);
+                }
+                else
+                {
+                    SaveFileDialog ofd = new SaveFileDialog();
+                    ofd.DefaultExt = ".xml";
+                    ofd.Filter = "*.xml|*.xml";
+
+                    var res = ofd.ShowDialog();
+                    if (res == false) return;
+
+                    fs = new System.IO.FileStream(ofd.FileName, System.IO.FileMode.Create);
+                }
+                var sw = new System.IO.StreamWriter(fs);
+                serializer.Serialize(sw, buffer);
+                fs.Dispose();
+            }
+            catch (Exception e)
+            {
+                str = e.Message;
+            }
+            if (!string.IsNullOrEmpty(str))
+            {
+                MessageBox.Show(str);
+            }
+        }
+    }
+}

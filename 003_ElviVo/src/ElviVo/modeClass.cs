@@ -1,0 +1,110 @@
+using System.IO;
+using System.Windows;
+using System.Threading.Tasks;
+using System.Collections.Generic;
+using System.Xml.Serialization;
+
+namespace ElviVo
+{
+    public class ModeClass
+    {
+        public List<ModeOrg> Mode = new List<ModeOrg>();
+        public ModeOrg ModeCurr = new ModeOrg();
+        public enum HandMode
+        {
+            Both,
+            Right,
+            Left,
+        }
+        public enum FingerMode
+        {
+            Six,
+            Five,
+        }
+        public ModeClass()
+        {
+            ModeOrg mp = new ModeOrg();
+            mp.Name = "FullScreenLandscape";
+            Mode.Add(mp);
+        }
+        public void CopyTo(ModeClass toClass)
+        {
+            toClass.Mode = new List<ModeOrg>();
+            foreach(ModeOrg m in Mode)
+            {
+                ModeOrg weMp = new ModeOrg();
+                m.CopyTo(weMp);
+                toClass.Mode.Add(weMp);
+            }
+            ModeCurr.CopyTo(toClass.ModeCurr);
+        }
+        public async Task<bool> ModeRead()
+        {
+            var serializer = new XmlSerializer(typeof(List<ModeOrg>));
+            FileStream fil;
+            try
+            {
+                fil = new FileStream(System.AppDomain.CurrentDomain.BaseDirectory + "Mode.xml", FileMode.Open);
+            }
+            catch
+            {
+                return false;
+            }
+            try
+            {
+                var streamReader = new StreamReader(fil);
+                Mode = (List<ModeOrg>)serializer.Deserialize(streamReader);
+                fil.Dispose();
+            }
+            catch (FileNotFoundException)
+            {
+            }
+            return true;
+        }
+        public async Task ModeWrite()
+        {
+            string ms = string.Empty;
+            try
+            {
+                var serializer = new XmlSerializer(typeof(List<ModeOrg>));
+                FileStream fil = new FileStream(System.AppDomain.CurrentDomain.BaseDirectory + "Mode.xml", FileMode.Create);
+                var streamWriter = new StreamWriter(fil);
+                serializer.Serialize(streamWriter, Mode);
+                fil.Dispose();
+            }
+            catch (System.Exception e)
+            {
+                ms = e.Message;
+            }
+        }
+        //======================================================
+        public class ModeOrg
+        {
+            [XmlElement("name")]
+            public string Name { get; set; }
+            public HandMode handMode { get; set; }
+            public FingerMode fingerMode { get; set; }
+            public double width { get; set; }
+            public double height { get; set; }
+            public double opacity { get; set; }
+            public ModeOrg()
+            {
+                Name = string.Empty;
+                handMode = HandMode.Both;
+                fingerMode = FingerMode.Six;
+                width = 1200;
+                height = 640;
+                opacity = 0.9;
+            }
+            public void CopyTo(ModeOrg toOrg)
+            {
+                toOrg.Name = Name;
+                toOrg.handMode = handMode;
+                toOrg.fingerMode = fingerMode;
+                toOrg.width = width;
+                toOrg.height = height;
+                toOrg.opacity = opacity;
+            }
+        }
+    }
+}
