@@ -10,7 +10,24 @@ namespace DorlaVex
 {
     public partial class MatClass
     {
-        private static string[, , , , , , , , , , ,] inputMatOrg;
+        private static string[, , , , , , , , , , ,] inputMatOrg = new string[2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2];
+        static MatClass()
+        {
+            string kana = "あいうえおかきくけこさしすせそたちつてとなにぬねのはひふへほまみむめもや、ゆんよらりるれろわゐ。ゑをがぎぐげござじずぜぞだぢづでどばびぶべぼぱぴぷぺぽ";
+            string[] command = { "sUnDo", "sReDo", "sAC", "sX", "sC", "sV", "sA", "s ", "s←1", "s←10", "s→1", "s→10", "s→s1", "s←s1", "sR", "sD", "sB", "sK", "sE" };
+            for (int n = 0; n < kana.Length + command.Length; n++)
+            {
+                int k = n < kana.Length ? n : n - kana.Length;
+                int[] key = new int[12];                            //[R6, L6, L1, L2, L3, L4, L5, R1, R2, R3, R4, R5]
+                key[2] = k / 5 & 1;
+                key[3] = k / 5 >> 1 & 1;
+                key[4] = k / 5 >> 2 & 1;
+                key[5] = k / 5 >> 3 & 1;
+                key[6] = n < kana.Length ? 0 : 1;
+                key[7 + k % 5] = 1;
+                inputMatOrg.SetValue(n < kana.Length ? kana[n].ToString() : command[k], key);
+            }
+        }
         public string[, , , , , , , , , , ,] inputMat = new string[2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2];
         public string[, , , , , , , , , , ,] makeMat = new string[2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2];
         List<string> buffer = new List<string>();
@@ -105,7 +122,7 @@ namespace DorlaVex
                                                         for (int er = 0; er < 2; er++)
                                                             inputMat[w, e, r, t, y, u, i, o, p, pq, qw, er] = buffer[rank++];
         }
-        public async Task<bool> MatRead(bool def)
+        private async Task<bool> MatReadOrg(bool def)
         {
             XmlSerializer serializer = new XmlSerializer(typeof(List<string>));
             FileStream fs;
@@ -146,7 +163,7 @@ namespace DorlaVex
             return true;
     
         }
-        public async Task MatWerite(bool def)
+        private async Task MatWriteOrg(bool def)
         {
             string errmsg = string.Empty;
             try

@@ -1309,7 +1309,7 @@ namespace DorlaVex
             btnKeyClear(R5);
 
             matClass.MatCopyFrom(matClass.makeMat);
-            await matClass.MatWerite(true);
+            await matClass.MatWrite(true);
             cvsKey.Visibility = Visibility.Collapsed;
             cvsInput.Visibility = Visibility.Visible;
             lblOld.Text = string.Empty;
@@ -1394,7 +1394,7 @@ namespace DorlaVex
 
         private async void btnKeySave_Tapped(object sender, TouchEventArgs e)
         {
-            await matClass.MatWerite(false);
+            await matClass.MatWrite(false);
         }
 
         private void btnKeyDefault_Tapped(object sender, TouchEventArgs e)
@@ -1866,6 +1866,8 @@ namespace DorlaVex
                 double x = Canvas.GetLeft(btn) + e.HorizontalChange;
                 Canvas.SetLeft(btn, x);
                 Canvas.SetTop(btn, y);
+                Canvas.SetLeft((Thumb)sender, Canvas.GetLeft((Thumb)sender) + e.HorizontalChange);
+                Canvas.SetTop((Thumb)sender, Canvas.GetTop((Thumb)sender) + e.VerticalChange);
             }
         }
 
@@ -1882,12 +1884,12 @@ namespace DorlaVex
 
         private void onDragDeltaP(object sender, DragDeltaEventArgs e)
         {
-            double y = Canvas.GetTop(this) + e.VerticalChange;
-            double x = Canvas.GetLeft(this) + e.HorizontalChange;
+            double y = this.Top + e.VerticalChange;
+            double x = this.Left + e.HorizontalChange;
             if (x >= 0 && y >= 0)
             {
-                Canvas.SetLeft(this, x);
-                Canvas.SetTop(this, y);
+                this.Left = x;
+                this.Top = y;
             }
 
         }

@@ -965,10 +965,11 @@ namespace ElviVo
                 btn.Width = posSizeBase.posSize.width;
                 btn.Height = posSizeBase.posSize.height;
 
-                Canvas.SetLeft(ThumbPos, posSizeBase.posSize.posX);    //移動打ち出し変更
-                Canvas.SetTop(ThumbPos, posSizeBase.posSize.posY);
-                ThumbPos.Width = posSizeBase.posSize.width;
-                ThumbPos.Height = posSizeBase.posSize.height;
+                Thumb thumbPos = (Thumb)FindName("ThumbPos" + posSizeBase.name);
+                Canvas.SetLeft(thumbPos, posSizeBase.posSize.posX);    //移動打ち出し変更
+                Canvas.SetTop(thumbPos, posSizeBase.posSize.posY);
+                thumbPos.Width = posSizeBase.posSize.width;
+                thumbPos.Height = posSizeBase.posSize.height;
 
             }
 
@@ -1302,7 +1303,7 @@ namespace ElviVo
             btnKeyClear(R5);
             
             matClass.MatCopyFrom(matClass.makeMat);
-            await matClass.MatWerite(true);
+            await matClass.MatWrite(true);
 
             cvsKey.Visibility = Visibility.Collapsed;
             cvsInput.Visibility = Visibility.Visible;
@@ -1392,7 +1393,7 @@ namespace ElviVo
 
         private async void btnKeySave_Tapped(object sender, TouchEventArgs e)
         {
-            await matClass.MatWerite(false);
+            await matClass.MatWrite(false);
         }
 
         private void btnKeyDefault_Tapped(object sender, TouchEventArgs e)
@@ -1892,6 +1893,8 @@ namespace ElviVo
 
                 Canvas.SetLeft(offsetBtn, _tmpPositionLeftRight);
                 Canvas.SetTop(offsetBtn, _tmpPositionUpDown);
+                Canvas.SetLeft((Thumb)sender, Canvas.GetLeft((Thumb)sender) + e.HorizontalChange);
+                Canvas.SetTop((Thumb)sender, Canvas.GetTop((Thumb)sender) + e.VerticalChange);
             }
         }
 
@@ -1907,12 +1910,12 @@ namespace ElviVo
 
         private void onDragDeltaP(object sender, System.Windows.Controls.Primitives.DragDeltaEventArgs e)
         {
-                double _tmpPositionUpDown = Canvas.GetTop(Main) + e.VerticalChange;
-                double _tmpPositionLeftRight = Canvas.GetLeft(Main) + e.HorizontalChange;
+                double _tmpPositionUpDown = Main.Top + e.VerticalChange;
+                double _tmpPositionLeftRight = Main.Left + e.HorizontalChange;
                 if (_tmpPositionLeftRight >= 0 && _tmpPositionUpDown >= 0)
                 {
-                    Canvas.SetLeft(Main, _tmpPositionLeftRight);
-                    Canvas.SetTop(Main, _tmpPositionUpDown);
+                    Main.Left = _tmpPositionLeftRight;
+                    Main.Top = _tmpPositionUpDown;
                 }
         }
 
@@ -1962,6 +1965,7 @@ namespace ElviVo
  
         private void btnSet_TouchDown(object sender, TouchEventArgs e)
         {
+            listSet();
         }
 
         private void btnClose_TouchDown(object sender, TouchEventArgs e)

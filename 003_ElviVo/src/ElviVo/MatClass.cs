@@ -17,7 +17,24 @@ namespace ElviVo
             MatMakeCopyFrom(inputMatOrg);
         }
 
-        static string[, , , , , , , , , , ,] inputMatOrg;
+        static string[, , , , , , , , , , ,] inputMatOrg = new string[2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2];
+        static MatClass()
+        {
+            string kana = "あいうえおかきくけこさしすせそたちつてとなにぬねのはひふへほまみむめもや、ゆんよらりるれろわゐ。ゑをがぎぐげござじずぜぞだぢづでどばびぶべぼぱぴぷぺぽ";
+            string[] command = { "sUnDo", "sReDo", "sAC", "sX", "sC", "sV", "sA", "s ", "s←1", "s←10", "s→1", "s→10", "s→s1", "s←s1", "sR", "sD", "sB", "sK", "sE" };
+            for (int n = 0; n < kana.Length + command.Length; n++)
+            {
+                int k = n < kana.Length ? n : n - kana.Length;
+                int[] key = new int[12];                            //[R6, L6, L1, L2, L3, L4, L5, R1, R2, R3, R4, R5]
+                key[2] = k / 5 & 1;
+                key[3] = k / 5 >> 1 & 1;
+                key[4] = k / 5 >> 2 & 1;
+                key[5] = k / 5 >> 3 & 1;
+                key[6] = n < kana.Length ? 0 : 1;
+                key[7 + k % 5] = 1;
+                inputMatOrg.SetValue(n < kana.Length ? kana[n].ToString() : command[k], key);
+            }
+        }
         public string[, , , , , , , , , , ,] inputMat = new string[2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2];
         public string[, , , , , , , , , , ,] makeMat = new string[2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2];
 
@@ -98,10 +115,6 @@ namespace ElviVo
             return key;
         }
 
-        public async Task<bool> MatRead(bool def)
-        {
-            return await MatReadOrg(def);
-        }
         public async Task MatWerite(bool def)
         {
             await MatWriteOrg(def);

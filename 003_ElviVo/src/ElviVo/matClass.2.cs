@@ -9,18 +9,18 @@ namespace ElviVo
     {
         public class matKey
         {
-            public bool RightFinger6 ;
-            public bool LeftFinger6 ;
-            public bool LeftFinger1 ;
-            public bool LeftFinger2 ;
-            public bool LeftFinger3 ;
-            public bool LeftFinger4 ;
-            public bool LeftFinger5;
-            public bool RightFinger1;
-            public bool RightFinger2;
-            public bool RightFinger3;
-            public bool RightFinger4;
-            public bool RightFinger5;
+            public bool R6;
+            public bool L6;
+            public bool L1;
+            public bool L2;
+            public bool L3;
+            public bool L4;
+            public bool L5;
+            public bool R1;
+            public bool R2;
+            public bool R3;
+            public bool R4;
+            public bool R5;
             public matKey()
             {
 

@@ -24,7 +24,7 @@ namespace ElviVo
         public ModeClass()
         {
             ModeOrg mp = new ModeOrg();
-            mp.Name = "FullScreenLandscape";
+            mp.name = "FullScreenLandscape";
             Mode.Add(mp);
         }
         public void CopyTo(ModeClass toClass)
@@ -81,7 +81,7 @@ namespace ElviVo
         public class ModeOrg
         {
             [XmlElement("name")]
-            public string Name { get; set; }
+            public string name { get; set; }
             public HandMode handMode { get; set; }
             public FingerMode fingerMode { get; set; }
             public double width { get; set; }
@@ -89,7 +89,7 @@ namespace ElviVo
             public double opacity { get; set; }
             public ModeOrg()
             {
-                Name = string.Empty;
+                name = string.Empty;
                 handMode = HandMode.Both;
                 fingerMode = FingerMode.Six;
                 width = 1200;
@@ -98,7 +98,7 @@ namespace ElviVo
             }
             public void CopyTo(ModeOrg toOrg)
             {
-                toOrg.Name = Name;
+                toOrg.name = name;
                 toOrg.handMode = handMode;
                 toOrg.fingerMode = fingerMode;
                 toOrg.width = width;
