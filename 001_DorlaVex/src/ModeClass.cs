@@ -104,9 +104,10 @@ namespace DorlaVex {
 			}
 
 			try {
-				rcDtr = new StreamReader(rc);
-				Mode = (List<ModeOrg>)rcFmt.Deserialize(rcDtr);
-				rc.Dispose();
+				using (rc) {
+					rcDtr = new StreamReader(rc);
+					Mode = (List<ModeOrg>)rcFmt.Deserialize(rcDtr);
+				}
 			} catch (FileNotFoundException) { }
 
 			return true;
@@ -118,10 +119,11 @@ namespace DorlaVex {
 			try {
 				var rcFmt = new XmlSerializer(typeof(List<ModeOrg>));
 				var rc = new FileStream(AppDomain.CurrentDomain.BaseDirectory + @"Mode.xml", FileMode.Create);
-				var rcDtw = new StreamWriter(rc);
+				using (rc) {
+					var rcDtw = new StreamWriter(rc);
 
-				rcFmt.Serialize(rcDtw, Mode);
-				rc.Dispose();
+					rcFmt.Serialize(rcDtw, Mode);
+				}
 			} catch (Exception rc1) {
 				rcError = rc1.Message;
 			}

@@ -100,10 +100,11 @@ namespace DorlaVex {
 			}
 
 			try {
-				var rcDtr = new StreamReader(rc);
+				using (rc) {
+					var rcDtr = new StreamReader(rc);
 
-				PosSize = (List<PosSizeBase>)rcFmt.Deserialize(rcDtr);
-				rc.Dispose();
+					PosSize = (List<PosSizeBase>)rcFmt.Deserialize(rcDtr);
+				}
 			} catch (FileNotFoundException) { }
 
 
@@ -133,10 +134,11 @@ namespace DorlaVex {
 					rc = new FileStream(rcDlg.FileName, FileMode.Create);
 				}
 
-				var rcDtw = new StreamWriter(rc);
+				using (rc) {
+					var rcDtw = new StreamWriter(rc);
 
-				rcFmt.Serialize(rcDtw, PosSize);
-				rc.Dispose();
+					rcFmt.Serialize(rcDtw, PosSize);
+				}
 			} catch (Exception rc1) {
 				rcError = rc1.Message;
 			}

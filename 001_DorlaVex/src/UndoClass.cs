@@ -37,6 +37,7 @@ namespace DorlaVex
             ucl.pos = pos;
             ucl.len = len;
             ucl.restr = restr;
+            ucl.kanaMode = kanaMode;
             ucl.kanaHenkan = kanaHenkan;
             ucl.allstr = allstr;
             UndoStack.Push(ucl);
@@ -56,6 +57,7 @@ namespace DorlaVex
             ucl1.pos = pos;
             ucl1.len = len;
             ucl1.restr = restr;
+            ucl1.kanaMode = kanaMode;
             ucl1.kanaHenkan = kanaHenkan;
             ucl1.allstr = allstr;
             RedoStack.Push(ucl1);
@@ -86,6 +88,7 @@ namespace DorlaVex
             ucl1.pos = pos;
             ucl1.len = len;
             ucl1.restr = restr;
+            ucl1.kanaMode = kanaMode;
             ucl1.kanaHenkan = kanaHenkan;
             ucl1.allstr = allstr;
             UndoStack.Push(ucl1);

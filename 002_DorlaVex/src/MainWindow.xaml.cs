@@ -51,7 +51,7 @@ namespace DorlaVex
             public int mouseData;
             public int dwFlags;
             public int time;
-            public int dwExtraInfo;
+            public IntPtr dwExtraInfo;
         }
         [StructLayoutAttribute(LayoutKind.Sequential)]
         private struct KEYBDINPUT
@@ -60,7 +60,7 @@ namespace DorlaVex
             public short wScan;
             public int dwFlags;
             public int time;
-            public int dwExtraInfo;
+            public IntPtr dwExtraInfo;
         }
         [StructLayoutAttribute(LayoutKind.Sequential)]
         private struct HARDWAREINPUT
@@ -70,20 +70,25 @@ namespace DorlaVex
             public short wParamH;
         }
 
-        [StructLayout(LayoutKind.Explicit)]
+        [StructLayout(LayoutKind.Sequential)]
         private struct INPUT
         {
-            [FieldOffset(0)]
             public int type;     // 入力の種類(type)設定
                                  //0:マウス,1:キーボード,2:その他ハードウェア
 
-            [FieldOffset(4)]
+            public INPUTUNION u;   // 種類ごとの情報(64ビットでは8バイト目から)
+        }
+
+        [StructLayout(LayoutKind.Explicit)]
+        private struct INPUTUNION
+        {
+            [FieldOffset(0)]
             public MOUSEINPUT mi;   // マウスの情報
 
-            [FieldOffset(4)]
+            [FieldOffset(0)]
             public KEYBDINPUT ki;   // キーボードの情報
 
-            [FieldOffset(4)]
+            [FieldOffset(0)]
             public HARDWAREINPUT hi;   // その他ハードウェアの情報
         }
 
@@ -493,7 +498,7 @@ namespace DorlaVex
                             break;
                         case "sAC":
                             keyDwnCtrl(65);
-                            keyDwn(127);
+                            keyDwn(46);
                             break;
                         case "sX":
                             keyDwnCtrl(88);
@@ -544,7 +549,7 @@ namespace DorlaVex
                             keyDwn(13);
                             break;
                         case "sD":
-                            keyDwn(127);
+                            keyDwn(46);
                             break;
                         case "sB":
                             keyDwn(8);
@@ -609,10 +614,10 @@ namespace DorlaVex
             INPUT[] input = new INPUT[1];
 
             input[0].type = INPUT_KEYBOARD;  //INPUT_KEYBOARDに設
-            input[0].ki.wScan = key; //スキャンコードを設
-            input[0].ki.dwFlags = 0x0004;  //ユニコード文字送
-            input[0].ki.dwExtraInfo = 0;  //追加情
-            input[0].ki.time = 0;         //タイムスタンプ
+            input[0].u.ki.wScan = key; //スキャンコードを設
+            input[0].u.ki.dwFlags = 0x0004;  //ユニコード文字送
+            input[0].u.ki.dwExtraInfo = IntPtr.Zero;  //追加情
+            input[0].u.ki.time = 0;         //タイムスタンプ
             SendInput(1, ref input[0], Marshal.SizeOf(input[0]));
         }
         private void keyDwnStr(short key)
@@ -621,10 +626,10 @@ namespace DorlaVex
             INPUT[] input = new INPUT[1];
 
             input[0].type = INPUT_KEYBOARD;  //INPUT_KEYBOARDに設
-            input[0].ki.wScan = key; //スキャンコードを設
-            input[0].ki.dwFlags = KEYEVENTF_UNICODE;  //ユニコード文字送
-            input[0].ki.dwExtraInfo = 0;  //追加情
-            input[0].ki.time = 0;         //タイムスタンプ
+            input[0].u.ki.wScan = key; //スキャンコードを設
+            input[0].u.ki.dwFlags = KEYEVENTF_UNICODE;  //ユニコード文字送
+            input[0].u.ki.dwExtraInfo = IntPtr.Zero;  //追加情
+            input[0].u.ki.time = 0;         //タイムスタンプ
             SendInput(1, ref input[0], Marshal.SizeOf(input[0]));
 
         }
@@ -636,13 +641,16 @@ namespace DorlaVex
             INPUT[] input = new INPUT[1];
 
             input[0].type = INPUT_KEYBOARD;  //INPUT_KEYBOARDに設
-            input[0].ki.wVk = key;   //仮想キーコードを設
-            input[0].ki.wScan = (short)MapVirtualKey(input[0].ki.wVk, 0);
+            input[0].u.ki.wVk = key;   //仮想キーコードを設
+            input[0].u.ki.wScan = (short)MapVirtualKey(input[0].u.ki.wVk, 0);
 
-            input[0].ki.dwFlags = KEYEVENTF_EXTENDEDKEY;  //Keyを押す
-            input[0].ki.dwExtraInfo = 0;  //追加情報
-            input[0].ki.time = 0;         //タイムスタンプ
+            input[0].u.ki.dwFlags = KEYEVENTF_EXTENDEDKEY;  //Keyを押す
+            input[0].u.ki.dwExtraInfo = IntPtr.Zero;  //追加情報
+            input[0].u.ki.time = 0;         //タイムスタンプ
 
+            SendInput(1, ref input[0], Marshal.SizeOf(input[0]));
+
+            input[0].u.ki.dwFlags = KEYEVENTF_KEYUP | KEYEVENTF_EXTENDEDKEY;  //Keyを離す
             SendInput(1, ref input[0], Marshal.SizeOf(input[0]));
         }
 
@@ -652,32 +660,35 @@ namespace DorlaVex
             INPUT[] input = new INPUT[1];
 
             input[0].type = INPUT_KEYBOARD;  //INPUT_KEYBOARDに設
-            input[0].ki.wVk = VK_CONTROL;   //仮想キーコードを設
-            input[0].ki.wScan = (short)MapVirtualKey(input[0].ki.wVk, 0);
+            input[0].u.ki.wVk = VK_CONTROL;   //仮想キーコードを設
+            input[0].u.ki.wScan = (short)MapVirtualKey(input[0].u.ki.wVk, 0);
 
-            input[0].ki.dwFlags = KEYEVENTF_EXTENDEDKEY;  //Keyを押す
-            input[0].ki.dwExtraInfo = 0;  //追加情報
-            input[0].ki.time = 0;         //タイムスタンプ
-
-            SendInput(1, ref input[0], Marshal.SizeOf(input[0]));
-
-            input[0].type = INPUT_KEYBOARD;  //INPUT_KEYBOARDに設
-            input[0].ki.wVk = key;   //仮想キーコードを設
-            input[0].ki.wScan = (short)MapVirtualKey(input[0].ki.wVk, 0);
-
-            input[0].ki.dwFlags = KEYEVENTF_KEYDOWN;  //Keyを押す
-            input[0].ki.dwExtraInfo = 0;  //追加情報
-            input[0].ki.time = 0;         //タイムスタンプ
+            input[0].u.ki.dwFlags = KEYEVENTF_EXTENDEDKEY;  //Keyを押す
+            input[0].u.ki.dwExtraInfo = IntPtr.Zero;  //追加情報
+            input[0].u.ki.time = 0;         //タイムスタンプ
 
             SendInput(1, ref input[0], Marshal.SizeOf(input[0]));
 
             input[0].type = INPUT_KEYBOARD;  //INPUT_KEYBOARDに設
-            input[0].ki.wVk = VK_CONTROL;   //仮想キーコードを設
-            input[0].ki.wScan = (short)MapVirtualKey(input[0].ki.wVk, 0);
+            input[0].u.ki.wVk = key;   //仮想キーコードを設
+            input[0].u.ki.wScan = (short)MapVirtualKey(input[0].u.ki.wVk, 0);
 
-            input[0].ki.dwFlags = KEYEVENTF_KEYUP | KEYEVENTF_EXTENDEDKEY;  //Keyを離す
-            input[0].ki.dwExtraInfo = 0;  //追加情報
-            input[0].ki.time = 0;         //タイムスタンプ
+            input[0].u.ki.dwFlags = KEYEVENTF_KEYDOWN;  //Keyを押す
+            input[0].u.ki.dwExtraInfo = IntPtr.Zero;  //追加情報
+            input[0].u.ki.time = 0;         //タイムスタンプ
+
+            SendInput(1, ref input[0], Marshal.SizeOf(input[0]));
+
+            input[0].u.ki.dwFlags = KEYEVENTF_KEYUP;  //Keyを離す
+            SendInput(1, ref input[0], Marshal.SizeOf(input[0]));
+
+            input[0].type = INPUT_KEYBOARD;  //INPUT_KEYBOARDに設
+            input[0].u.ki.wVk = VK_CONTROL;   //仮想キーコードを設
+            input[0].u.ki.wScan = (short)MapVirtualKey(input[0].u.ki.wVk, 0);
+
+            input[0].u.ki.dwFlags = KEYEVENTF_KEYUP | KEYEVENTF_EXTENDEDKEY;  //Keyを離す
+            input[0].u.ki.dwExtraInfo = IntPtr.Zero;  //追加情報
+            input[0].u.ki.time = 0;         //タイムスタンプ
 
             SendInput(1, ref input[0], Marshal.SizeOf(input[0]));
 
@@ -690,32 +701,35 @@ namespace DorlaVex
             INPUT[] input = new INPUT[1];
 
             input[0].type = INPUT_KEYBOARD;  //INPUT_KEYBOARDに設
-            input[0].ki.wVk = VK_SHIFT;   //仮想キーコードを設
-            input[0].ki.wScan = (short)MapVirtualKey(input[0].ki.wVk, 0);
+            input[0].u.ki.wVk = VK_SHIFT;   //仮想キーコードを設
+            input[0].u.ki.wScan = (short)MapVirtualKey(input[0].u.ki.wVk, 0);
 
-            input[0].ki.dwFlags = KEYEVENTF_EXTENDEDKEY;  //Keyを押す
-            input[0].ki.dwExtraInfo = 0;  //追加情報
-            input[0].ki.time = 0;         //タイムスタンプ
-
-            SendInput(1, ref input[0], Marshal.SizeOf(input[0]));
-
-            input[0].type = INPUT_KEYBOARD;  //INPUT_KEYBOARDに設
-            input[0].ki.wVk = key;   //仮想キーコードを設
-            input[0].ki.wScan = (short)MapVirtualKey(input[0].ki.wVk, 0);
-
-            input[0].ki.dwFlags = KEYEVENTF_KEYDOWN;  //Keyを押す
-            input[0].ki.dwExtraInfo = 0;  //追加情報
-            input[0].ki.time = 0;         //タイムスタンプ
+            input[0].u.ki.dwFlags = KEYEVENTF_EXTENDEDKEY;  //Keyを押す
+            input[0].u.ki.dwExtraInfo = IntPtr.Zero;  //追加情報
+            input[0].u.ki.time = 0;         //タイムスタンプ
 
             SendInput(1, ref input[0], Marshal.SizeOf(input[0]));
 
             input[0].type = INPUT_KEYBOARD;  //INPUT_KEYBOARDに設
-            input[0].ki.wVk = VK_SHIFT;   //仮想キーコードを設
-            input[0].ki.wScan = (short)MapVirtualKey(input[0].ki.wVk, 0);
+            input[0].u.ki.wVk = key;   //仮想キーコードを設
+            input[0].u.ki.wScan = (short)MapVirtualKey(input[0].u.ki.wVk, 0);
 
-            input[0].ki.dwFlags = KEYEVENTF_KEYUP | KEYEVENTF_EXTENDEDKEY;  //Keyを離す
-            input[0].ki.dwExtraInfo = 0;  //追加情報
-            input[0].ki.time = 0;         //タイムスタンプ
+            input[0].u.ki.dwFlags = KEYEVENTF_KEYDOWN;  //Keyを押す
+            input[0].u.ki.dwExtraInfo = IntPtr.Zero;  //追加情報
+            input[0].u.ki.time = 0;         //タイムスタンプ
+
+            SendInput(1, ref input[0], Marshal.SizeOf(input[0]));
+
+            input[0].u.ki.dwFlags = KEYEVENTF_KEYUP;  //Keyを離す
+            SendInput(1, ref input[0], Marshal.SizeOf(input[0]));
+
+            input[0].type = INPUT_KEYBOARD;  //INPUT_KEYBOARDに設
+            input[0].u.ki.wVk = VK_SHIFT;   //仮想キーコードを設
+            input[0].u.ki.wScan = (short)MapVirtualKey(input[0].u.ki.wVk, 0);
+
+            input[0].u.ki.dwFlags = KEYEVENTF_KEYUP | KEYEVENTF_EXTENDEDKEY;  //Keyを離す
+            input[0].u.ki.dwExtraInfo = IntPtr.Zero;  //追加情報
+            input[0].u.ki.time = 0;         //タイムスタンプ
 
             SendInput(1, ref input[0], Marshal.SizeOf(input[0]));
 
@@ -1021,6 +1035,15 @@ namespace DorlaVex
                 Canvas.SetTop(btn, basex.posSize.posY);
                 btn.Width = basex.posSize.width;
                 btn.Height = basex.posSize.height;
+                Thumb thmP = (Thumb)FindName("ThumbPos" + basex.name.Replace("btn", ""));    //btnClose → ThumbPosClose
+                Thumb thm = (Thumb)FindName("Thumb" + basex.name.Replace("btn", ""));
+                Canvas.SetLeft(thmP, basex.posSize.posX);
+                Canvas.SetTop(thmP, basex.posSize.posY);
+                thmP.Width = basex.posSize.width;
+                thmP.Height = basex.posSize.height;
+                Canvas.SetLeft(thm, basex.posSize.posX);
+                Canvas.SetTop(thm, basex.posSize.posY);
+                thm.Margin = new Thickness(basex.posSize.width - 30, basex.posSize.height - 30, 0, 0);
             }
             stateMode = stateRead;
 

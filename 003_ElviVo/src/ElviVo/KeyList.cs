@@ -28,9 +28,10 @@ namespace ElviVo {
 				return false;
 			}
 			try {
-				var streamReader = new StreamReader(fs);
-				keyListList = (List<KeyListOrg>)serializer.Deserialize(streamReader);
-				fs.Dispose();
+				using (fs) {
+					var streamReader = new StreamReader(fs);
+					keyListList = (List<KeyListOrg>)serializer.Deserialize(streamReader);
+				}
 			}catch (FileNotFoundException) {
 			}
 			return true;
@@ -41,9 +42,10 @@ namespace ElviVo {
 			try {
 				var serializer = new XmlSerializer(typeof(List<KeyListOrg>));
 				var fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory + "KeyList.xml", FileMode.Create);
-				var sw = new StreamWriter(fs);
-				serializer.Serialize(sw, keyListList);
-				fs.Dispose();
+				using (fs) {
+					var sw = new StreamWriter(fs);
+					serializer.Serialize(sw, keyListList);
+				}
 			}catch(Exception ex) {
 				Exception = ex.Message;
 			}

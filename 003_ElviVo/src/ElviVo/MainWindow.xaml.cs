@@ -71,17 +71,22 @@ namespace ElviVo
         //
         [DllImport("user32.dll")]
         private static extern void SendInput(int nInputs, ref INPUT pInputs, int cbsize);
-        [StructLayout(LayoutKind.Explicit)]
+        [StructLayout(LayoutKind.Sequential)]
 
         private struct INPUT
         {
-            [FieldOffset(0)]
             public int type;
-            [FieldOffset(4)]
+            public INPUTUNION u;
+        }
+
+        [StructLayout(LayoutKind.Explicit)]
+        private struct INPUTUNION
+        {
+            [FieldOffset(0)]
             public MOUSEINPUT mi;
-            [FieldOffset(4)]
+            [FieldOffset(0)]
             public KEYBDINPUT ki;
-            [FieldOffset(4)]
+            [FieldOffset(0)]
             public HARDWAREINPUT hi;
         }
 
@@ -92,7 +97,7 @@ namespace ElviVo
             public int mouseData;
             public int dwFlags;
             public int time;
-            public int dwExtraInfo;
+            public IntPtr dwExtraInfo;
         }
 
         private struct KEYBDINPUT
@@ -101,7 +106,7 @@ namespace ElviVo
             public short wScan;
             public int dwFlags;
             public int time;
-            public int dwExtraInfo;
+            public IntPtr dwExtraInfo;
         }
 
         private struct HARDWAREINPUT
@@ -688,10 +693,10 @@ namespace ElviVo
             INPUT[] inputs = new INPUT[1];
             // 上げる
             inputs[0].type = INPUT_KEYBOARD;
-            inputs[0].ki.wScan = key;
-            inputs[0].ki.dwFlags = KEYEVENTF_UNICODE;
-            inputs[0].ki.dwExtraInfo = 0;
-            inputs[0].ki.time = 0;
+            inputs[0].u.ki.wScan = key;
+            inputs[0].u.ki.dwFlags = KEYEVENTF_UNICODE;
+            inputs[0].u.ki.dwExtraInfo = IntPtr.Zero;
+            inputs[0].u.ki.time = 0;
             SendInput(1, ref inputs[0], Marshal.SizeOf(inputs[0]));
         }
 
@@ -702,10 +707,10 @@ namespace ElviVo
             INPUT[] inputs = new INPUT[1];
             // 上げる
             inputs[0].type = INPUT_KEYBOARD;
-            inputs[0].ki.wScan = key;
-            inputs[0].ki.dwFlags = KEYEVENTF_UNICODE;
-            inputs[0].ki.dwExtraInfo = 0;
-            inputs[0].ki.time = 0;
+            inputs[0].u.ki.wScan = key;
+            inputs[0].u.ki.dwFlags = KEYEVENTF_UNICODE;
+            inputs[0].u.ki.dwExtraInfo = IntPtr.Zero;
+            inputs[0].u.ki.time = 0;
             SendInput(1, ref inputs[0], Marshal.SizeOf(inputs[0]));
         }
 
@@ -716,11 +721,13 @@ namespace ElviVo
             INPUT[] inputs = new INPUT[1];
             // 上げる
             inputs[0].type = INPUT_KEYBOARD;
-            inputs[0].ki.wVk = key;
-            inputs[0].ki.wScan = (Int16)MapVirtualKey(inputs[0].ki.wVk, 0);
-            inputs[0].ki.dwFlags = KEYEVENTF_EXTENDEDKEY;
-            inputs[0].ki.dwExtraInfo = 0;
-            inputs[0].ki.time = 0;
+            inputs[0].u.ki.wVk = key;
+            inputs[0].u.ki.wScan = (Int16)MapVirtualKey(inputs[0].u.ki.wVk, 0);
+            inputs[0].u.ki.dwFlags = KEYEVENTF_EXTENDEDKEY;
+            inputs[0].u.ki.dwExtraInfo = IntPtr.Zero;
+            inputs[0].u.ki.time = 0;
+            SendInput(1, ref inputs[0], Marshal.SizeOf(inputs[0]));
+            inputs[0].u.ki.dwFlags = KEYEVENTF_KEYUP | KEYEVENTF_EXTENDEDKEY;
             SendInput(1, ref inputs[0], Marshal.SizeOf(inputs[0]));
         }
 
@@ -731,27 +738,29 @@ namespace ElviVo
             INPUT[] inputs = new INPUT[1];
             // 上げる
             inputs[0].type = INPUT_KEYBOARD;
-            inputs[0].ki.wVk = VK_CONTROL;
-            inputs[0].ki.wScan = (Int16)MapVirtualKey(inputs[0].ki.wVk, 0);
-            inputs[0].ki.dwFlags = KEYEVENTF_EXTENDEDKEY;
-            inputs[0].ki.dwExtraInfo = 0;
-            inputs[0].ki.time = 0;
+            inputs[0].u.ki.wVk = VK_CONTROL;
+            inputs[0].u.ki.wScan = (Int16)MapVirtualKey(inputs[0].u.ki.wVk, 0);
+            inputs[0].u.ki.dwFlags = KEYEVENTF_EXTENDEDKEY;
+            inputs[0].u.ki.dwExtraInfo = IntPtr.Zero;
+            inputs[0].u.ki.time = 0;
             SendInput(1, ref inputs[0], Marshal.SizeOf(inputs[0]));
 
             inputs[0].type = INPUT_KEYBOARD;
-            inputs[0].ki.wVk = key;
-            inputs[0].ki.wScan = (Int16)MapVirtualKey(inputs[0].ki.wVk, 0);
-            inputs[0].ki.dwFlags = KEYEVENTF_KEYDOWN;
-            inputs[0].ki.dwExtraInfo = 0;
-            inputs[0].ki.time = 0;
+            inputs[0].u.ki.wVk = key;
+            inputs[0].u.ki.wScan = (Int16)MapVirtualKey(inputs[0].u.ki.wVk, 0);
+            inputs[0].u.ki.dwFlags = KEYEVENTF_KEYDOWN;
+            inputs[0].u.ki.dwExtraInfo = IntPtr.Zero;
+            inputs[0].u.ki.time = 0;
+            SendInput(1, ref inputs[0], Marshal.SizeOf(inputs[0]));
+            inputs[0].u.ki.dwFlags = KEYEVENTF_KEYUP;
             SendInput(1, ref inputs[0], Marshal.SizeOf(inputs[0]));
 
             inputs[0].type = INPUT_KEYBOARD;
-            inputs[0].ki.wVk = VK_CONTROL;
-            inputs[0].ki.wScan = (Int16)MapVirtualKey(inputs[0].ki.wVk, 0);
-            inputs[0].ki.dwFlags = KEYEVENTF_KEYUP | KEYEVENTF_EXTENDEDKEY;
-            inputs[0].ki.dwExtraInfo = 0;
-            inputs[0].ki.time = 0;
+            inputs[0].u.ki.wVk = VK_CONTROL;
+            inputs[0].u.ki.wScan = (Int16)MapVirtualKey(inputs[0].u.ki.wVk, 0);
+            inputs[0].u.ki.dwFlags = KEYEVENTF_KEYUP | KEYEVENTF_EXTENDEDKEY;
+            inputs[0].u.ki.dwExtraInfo = IntPtr.Zero;
+            inputs[0].u.ki.time = 0;
             SendInput(1, ref inputs[0], Marshal.SizeOf(inputs[0]));
         }
 
@@ -762,27 +771,29 @@ namespace ElviVo
             INPUT[] inputs = new INPUT[1];
             // 上げる
             inputs[0].type = INPUT_KEYBOARD;
-            inputs[0].ki.wVk = VK_SHIFT;
-            inputs[0].ki.wScan = (Int16)MapVirtualKey(inputs[0].ki.wVk, 0);
-            inputs[0].ki.dwFlags = KEYEVENTF_EXTENDEDKEY;
-            inputs[0].ki.dwExtraInfo = 0;
-            inputs[0].ki.time = 0;
+            inputs[0].u.ki.wVk = VK_SHIFT;
+            inputs[0].u.ki.wScan = (Int16)MapVirtualKey(inputs[0].u.ki.wVk, 0);
+            inputs[0].u.ki.dwFlags = KEYEVENTF_EXTENDEDKEY;
+            inputs[0].u.ki.dwExtraInfo = IntPtr.Zero;
+            inputs[0].u.ki.time = 0;
             SendInput(1, ref inputs[0], Marshal.SizeOf(inputs[0]));
 
             inputs[0].type = INPUT_KEYBOARD;
-            inputs[0].ki.wVk = key;
-            inputs[0].ki.wScan = (Int16)MapVirtualKey(inputs[0].ki.wVk, 0);
-            inputs[0].ki.dwFlags = KEYEVENTF_KEYDOWN;
-            inputs[0].ki.dwExtraInfo = 0;
-            inputs[0].ki.time = 0;
+            inputs[0].u.ki.wVk = key;
+            inputs[0].u.ki.wScan = (Int16)MapVirtualKey(inputs[0].u.ki.wVk, 0);
+            inputs[0].u.ki.dwFlags = KEYEVENTF_KEYDOWN;
+            inputs[0].u.ki.dwExtraInfo = IntPtr.Zero;
+            inputs[0].u.ki.time = 0;
+            SendInput(1, ref inputs[0], Marshal.SizeOf(inputs[0]));
+            inputs[0].u.ki.dwFlags = KEYEVENTF_KEYUP;
             SendInput(1, ref inputs[0], Marshal.SizeOf(inputs[0]));
 
             inputs[0].type = INPUT_KEYBOARD;
-            inputs[0].ki.wVk = VK_SHIFT;
-            inputs[0].ki.wScan = (Int16)MapVirtualKey(inputs[0].ki.wVk, 0);
-            inputs[0].ki.dwFlags = KEYEVENTF_KEYUP | KEYEVENTF_EXTENDEDKEY;
-            inputs[0].ki.dwExtraInfo = 0;
-            inputs[0].ki.time = 0;
+            inputs[0].u.ki.wVk = VK_SHIFT;
+            inputs[0].u.ki.wScan = (Int16)MapVirtualKey(inputs[0].u.ki.wVk, 0);
+            inputs[0].u.ki.dwFlags = KEYEVENTF_KEYUP | KEYEVENTF_EXTENDEDKEY;
+            inputs[0].u.ki.dwExtraInfo = IntPtr.Zero;
+            inputs[0].u.ki.time = 0;
             SendInput(1, ref inputs[0], Marshal.SizeOf(inputs[0]));
         }
 
@@ -1040,6 +1051,12 @@ namespace ElviVo
                 Canvas.SetTop(btn, posSizeBase.posSize.posY);
                 btn.Width = posSizeBase.posSize.width;
                 btn.Height = posSizeBase.posSize.height;
+
+                Thumb thumbPos = (Thumb)FindName("ThumbPos" + posSizeBase.name);
+                Canvas.SetLeft(thumbPos, posSizeBase.posSize.posX);    //移動打ち出し変更
+                Canvas.SetTop(thumbPos, posSizeBase.posSize.posY);
+                thumbPos.Width = posSizeBase.posSize.width;
+                thumbPos.Height = posSizeBase.posSize.height;
             }
             stateMode = stLoaded;
         }

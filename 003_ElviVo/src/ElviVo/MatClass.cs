@@ -149,9 +149,11 @@ namespace ElviVo
             }
             try
             {
-                var sw = new System.IO.StreamReader(fs);
-                buffer = (List<string>)serializer.Deserialize(sw);
-                fs.Dispose();
+                using (fs)
+                {
+                    var sw = new System.IO.StreamReader(fs);
+                    buffer = (List<string>)serializer.Deserialize(sw);
+                }
             }
             catch (System.IO.FileNotFoundException)
             { }
@@ -180,9 +182,11 @@ namespace ElviVo
 
                     fs = new System.IO.FileStream(ofd.FileName, System.IO.FileMode.Create);
                 }
-                var sw = new System.IO.StreamWriter(fs);
-                serializer.Serialize(sw, buffer);
-                fs.Dispose();
+                using (fs)
+                {
+                    var sw = new System.IO.StreamWriter(fs);
+                    serializer.Serialize(sw, buffer);
+                }
             }
             catch (Exception e)
             {

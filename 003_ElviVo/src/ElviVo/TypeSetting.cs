@@ -40,9 +40,10 @@ namespace ElviVo {
 				return false;
 			}
 			try {
-				var streamReader = new StreamReader(fs);
-				this.typeSettingOrg = (TypeSettingOrg)serializer.Deserialize(streamReader);
-				fs.Dispose();
+				using (fs) {
+					var streamReader = new StreamReader(fs);
+					this.typeSettingOrg = (TypeSettingOrg)serializer.Deserialize(streamReader);
+				}
 			}catch (FileNotFoundException) {
 			}
 			return true;
@@ -53,9 +54,10 @@ namespace ElviVo {
 			try {
 				var serializer = new XmlSerializer(typeof(TypeSettingOrg));
 				var fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory + "TypeSetting.xml", FileMode.Create);
-				var sw = new StreamWriter(fs);
-				serializer.Serialize(sw, this.typeSettingOrg);
-				fs.Dispose();
+				using (fs) {
+					var sw = new StreamWriter(fs);
+					serializer.Serialize(sw, this.typeSettingOrg);
+				}
 			}catch(Exception ex) {
 				Exception = ex.Message;
 			}

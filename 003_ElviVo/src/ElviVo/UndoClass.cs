@@ -30,6 +30,7 @@ namespace ElviVo {
 			undoClass.pos = pos;
 			undoClass.len = len;
 			undoClass.restr = restr;
+			undoClass.kanaMode = kanaMode;
 			undoClass.kanaHenkan = kanaHenkan;
 			undoClass.allstr = allstr;
 			UndoStack.Push(undoClass);
@@ -43,6 +44,7 @@ namespace ElviVo {
 			undoClassm.pos = pos;
 			undoClassm.len = len;
 			undoClassm.restr = restr;
+			undoClassm.kanaMode = kanaMode;
 			undoClassm.kanaHenkan = kanaHenkan;
 			undoClassm.allstr = allstr;
 			RedoStack.Push(undoClassm);
@@ -64,6 +66,7 @@ namespace ElviVo {
 			undoClassm.pos = pos;
 			undoClassm.len = len;
 			undoClassm.restr = restr;
+			undoClassm.kanaMode = kanaMode;
 			undoClassm.kanaHenkan = kanaHenkan;
 			undoClassm.allstr = allstr;
 			UndoStack.Push(undoClassm);

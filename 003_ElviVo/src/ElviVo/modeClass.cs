@@ -52,9 +52,11 @@ namespace ElviVo
             }
             try
             {
-                var streamReader = new StreamReader(fil);
-                Mode = (List<ModeOrg>)serializer.Deserialize(streamReader);
-                fil.Dispose();
+                using (fil)
+                {
+                    var streamReader = new StreamReader(fil);
+                    Mode = (List<ModeOrg>)serializer.Deserialize(streamReader);
+                }
             }
             catch (FileNotFoundException)
             {
@@ -68,9 +70,11 @@ namespace ElviVo
             {
                 var serializer = new XmlSerializer(typeof(List<ModeOrg>));
                 FileStream fil = new FileStream(System.AppDomain.CurrentDomain.BaseDirectory + "Mode.xml", FileMode.Create);
-                var streamWriter = new StreamWriter(fil);
-                serializer.Serialize(streamWriter, Mode);
-                fil.Dispose();
+                using (fil)
+                {
+                    var streamWriter = new StreamWriter(fil);
+                    serializer.Serialize(streamWriter, Mode);
+                }
             }
             catch (System.Exception e)
             {

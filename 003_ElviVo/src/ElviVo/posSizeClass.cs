@@ -114,9 +114,11 @@ namespace ElviVo
             }
             try
             {
-                var streamReader = new StreamReader(fil);
-                PosSize = (List<PosSizeBase>)serializer.Deserialize(streamReader);
-                fil.Dispose();
+                using (fil)
+                {
+                    var streamReader = new StreamReader(fil);
+                    PosSize = (List<PosSizeBase>)serializer.Deserialize(streamReader);
+                }
             }
             catch (FileNotFoundException) 
             {
@@ -147,9 +149,11 @@ namespace ElviVo
                     }
                     fil = new FileStream(dlg.FileName, FileMode.Create);
                 }
-                var streamWriter = new StreamWriter(fil);
-                serializer.Serialize(streamWriter,PosSize);
-                fil.Dispose();
+                using (fil)
+                {
+                    var streamWriter = new StreamWriter(fil);
+                    serializer.Serialize(streamWriter,PosSize);
+                }
             }
             catch (System.Exception e)
             {
