@@ -196,9 +196,9 @@ namespace DorlaVex
                     }
                 }
             }
-            catch (System.Exception hoge)
+            catch (System.Exception ex)
             {
-                errmsg = hoge.Message;
+                errmsg = ex.Message;
             }
             if (!string.IsNullOrEmpty(errmsg))
             {

@@ -12,20 +12,20 @@ namespace DorlaVex {
 		public ModeOrg ModeCurr = new ModeOrg();
 
 		public ModeClass() {
-			var rc = new ModeOrg();
+			var org = new ModeOrg();
 
-			rc.name = "FullScreenLandscape";
-			Mode.Add(rc);
+			org.name = "FullScreenLandscape";
+			Mode.Add(org);
 		}
 
 		public void CopyTo(ModeClass toClass) {
 			toClass.Mode = new List<ModeOrg>();
 
-			foreach (var rc in Mode) {
-				var rcd = new ModeOrg();
+			foreach (var org in Mode) {
+				var copy = new ModeOrg();
 
-				rc.CopyTo(rcd);
-				toClass.Mode.Add(rcd);
+				org.CopyTo(copy);
+				toClass.Mode.Add(copy);
 			}
 
 			ModeCurr.CopyTo(toClass.ModeCurr);
@@ -93,20 +93,20 @@ namespace DorlaVex {
 		}
 
 		public async Task<bool> ModeRead() {
-			var rcFmt = new XmlSerializer(typeof(List<ModeOrg>));
-			FileStream rc;
-			StreamReader rcDtr;
+			var serializer = new XmlSerializer(typeof(List<ModeOrg>));
+			FileStream fs;
+			StreamReader sr;
 
 			try {
-				rc = new FileStream(AppDomain.CurrentDomain.BaseDirectory + @"Mode.xml", FileMode.Open);
+				fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory + @"Mode.xml", FileMode.Open);
 			} catch {
 				return false;
 			}
 
 			try {
-				using (rc) {
-					rcDtr = new StreamReader(rc);
-					Mode = (List<ModeOrg>)rcFmt.Deserialize(rcDtr);
+				using (fs) {
+					sr = new StreamReader(fs);
+					Mode = (List<ModeOrg>)serializer.Deserialize(sr);
 				}
 			} catch (FileNotFoundException) { }
 
@@ -114,21 +114,21 @@ namespace DorlaVex {
 		}
 
 		public async Task ModeWrite() {
-			var rcError = string.Empty;
+			var errmsg = string.Empty;
 
 			try {
-				var rcFmt = new XmlSerializer(typeof(List<ModeOrg>));
-				var rc = new FileStream(AppDomain.CurrentDomain.BaseDirectory + @"Mode.xml", FileMode.Create);
-				using (rc) {
-					var rcDtw = new StreamWriter(rc);
+				var serializer = new XmlSerializer(typeof(List<ModeOrg>));
+				var fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory + @"Mode.xml", FileMode.Create);
+				using (fs) {
+					var sw = new StreamWriter(fs);
 
-					rcFmt.Serialize(rcDtw, Mode);
+					serializer.Serialize(sw, Mode);
 				}
-			} catch (Exception rc1) {
-				rcError = rc1.Message;
+			} catch (Exception ex) {
+				errmsg = ex.Message;
 			}
 
-			if (string.IsNullOrEmpty(rcError) == false) {
+			if (string.IsNullOrEmpty(errmsg) == false) {
 			}
 		}
 	}

@@ -4,7 +4,7 @@ using System.IO;
 using System.Threading.Tasks;
 using System.Xml.Serialization;
 using Microsoft.Win32;
-using f = System.Windows.MessageBox;
+using System.Windows;
 
 
 
@@ -15,31 +15,31 @@ namespace DorlaVex {
 		public PosSizeClass() { }
 
 		public void first(string nm, double posX, double posY, double width, double height) {
-			var rc = new PosSizeBase();
+			var pos = new PosSizeBase();
 
-			rc.name = nm;
-			rc.posSize.posX = posX;
-			rc.posSize.posY = posY;
-			rc.posSize.width = width;
-			rc.posSize.height = height;
-			PosSize.Add(rc);
+			pos.name = nm;
+			pos.posSize.posX = posX;
+			pos.posSize.posY = posY;
+			pos.posSize.width = width;
+			pos.posSize.height = height;
+			PosSize.Add(pos);
 		}
 
 		public void CopyTo(PosSizeClass dst) {
-			foreach (var rc in PosSize) {
-				var rcB = new PosSizeBase();
+			foreach (var pos in PosSize) {
+				var copy = new PosSizeBase();
 
-				rcB.name = rc.name;
+				copy.name = pos.name;
 
-				var rcO = rc.posSize;
-				var rcOD = new PosSizeOrg();
+				var org = pos.posSize;
+				var orgCopy = new PosSizeOrg();
 
-				rcOD.posX = rcO.posX;
-				rcOD.posY = rcO.posY;
-				rcOD.width = rcO.width;
-				rcOD.height = rcO.height;
-				rcB.posSize = rcOD;
-				dst.PosSize.Add(rcB);
+				orgCopy.posX = org.posX;
+				orgCopy.posY = org.posY;
+				orgCopy.width = org.width;
+				orgCopy.height = org.height;
+				copy.posSize = orgCopy;
+				dst.PosSize.Add(copy);
 			}
 		}
 
@@ -47,63 +47,61 @@ namespace DorlaVex {
 			if (PosSize.Count != dst.PosSize.Count)
 				return false;
 
-			var rcn = 0;
+			var index = 0;
 
-			foreach (var rcS in PosSize) {
-				var rcD = dst.PosSize[rcn];
+			foreach (var pos in PosSize) {
+				var dstPos = dst.PosSize[index];
 
-				if (rcD.name != rcS.name)
+				if (dstPos.name != pos.name)
 					return false;
 
-				var rcO = rcS.posSize;
+				var org = pos.posSize;
 
-				if (rcD.posSize.posX != rcO.posX)
+				if (dstPos.posSize.posX != org.posX)
 					return false;
 
-				if (rcD.posSize.posY != rcO.posY)
+				if (dstPos.posSize.posY != org.posY)
 					return false;
 
-				if (rcD.posSize.width != rcO.width)
+				if (dstPos.posSize.width != org.width)
 					return false;
 
-				if (rcD.posSize.height != rcO.height)
+				if (dstPos.posSize.height != org.height)
 					return false;
 
-				rcn++;
+				index++;
 			}
 
 			return true;
 		}
 
 		public async Task<bool> PosSizeRead(bool def) {
-			var rcFmt = new XmlSerializer(typeof(List<PosSizeBase>));
-			FileStream rc;
+			var serializer = new XmlSerializer(typeof(List<PosSizeBase>));
+			FileStream fs;
 
 			if (def) {
 				try {
-					rc = new FileStream(AppDomain.CurrentDomain.BaseDirectory + @"PosSize.xml", FileMode.Open);
+					fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory + @"PosSize.xml", FileMode.Open);
 				} catch {
 					return false;
 				}
 			} else {
-				var rcDlg = new OpenFileDialog();
+				var dlg = new OpenFileDialog();
 
-				rcDlg.DefaultExt = ".xml";
-				rcDlg.Filter = "*.xml|*.xml";
+				dlg.DefaultExt = ".xml";
+				dlg.Filter = "*.xml|*.xml";
 
-				var rcRslt = rcDlg.ShowDialog();
-
-				if (rcRslt == false)
+				if (dlg.ShowDialog() == false)
 					return false;
 
-				rc = new FileStream(rcDlg.FileName, FileMode.Open);
+				fs = new FileStream(dlg.FileName, FileMode.Open);
 			}
 
 			try {
-				using (rc) {
-					var rcDtr = new StreamReader(rc);
+				using (fs) {
+					var sr = new StreamReader(fs);
 
-					PosSize = (List<PosSizeBase>)rcFmt.Deserialize(rcDtr);
+					PosSize = (List<PosSizeBase>)serializer.Deserialize(sr);
 				}
 			} catch (FileNotFoundException) { }
 
@@ -112,39 +110,37 @@ namespace DorlaVex {
 		}
 
 		public async Task PosSizeWrite(bool def) {
-			var rcError = string.Empty;
+			var errmsg = string.Empty;
 
 			try {
-				var rcFmt = new XmlSerializer(typeof(List<PosSizeBase>));
-				FileStream rc;
+				var serializer = new XmlSerializer(typeof(List<PosSizeBase>));
+				FileStream fs;
 
 				if (def)
-					rc = new FileStream(AppDomain.CurrentDomain.BaseDirectory + @"PosSize.xml", FileMode.Create);
+					fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory + @"PosSize.xml", FileMode.Create);
 				else {
-					var rcDlg = new SaveFileDialog();
+					var dlg = new SaveFileDialog();
 
-					rcDlg.DefaultExt = ".xml";
-					rcDlg.Filter = "*.xml|*.xml";
+					dlg.DefaultExt = ".xml";
+					dlg.Filter = "*.xml|*.xml";
 
-					var rcRslt = rcDlg.ShowDialog();
-
-					if (rcRslt == false)
+					if (dlg.ShowDialog() == false)
 						return;
 
-					rc = new FileStream(rcDlg.FileName, FileMode.Create);
+					fs = new FileStream(dlg.FileName, FileMode.Create);
 				}
 
-				using (rc) {
-					var rcDtw = new StreamWriter(rc);
+				using (fs) {
+					var sw = new StreamWriter(fs);
 
-					rcFmt.Serialize(rcDtw, PosSize);
+					serializer.Serialize(sw, PosSize);
 				}
-			} catch (Exception rc1) {
-				rcError = rc1.Message;
+			} catch (Exception ex) {
+				errmsg = ex.Message;
 			}
 
-			if (string.IsNullOrEmpty(rcError) == false)
-				f.Show(rcError);
+			if (string.IsNullOrEmpty(errmsg) == false)
+				MessageBox.Show(errmsg);
 		}
 
 		public class PosSizeOrg {
