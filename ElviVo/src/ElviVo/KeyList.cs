@@ -38,7 +38,7 @@ namespace ElviVo {
 		}
 
 		public async Task KeyListWrite() {
-			string Exception = string.Empty;
+			string errmsg = string.Empty;
 			try {
 				var serializer = new XmlSerializer(typeof(List<KeyListOrg>));
 				var fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory + "KeyList.xml", FileMode.Create);
@@ -47,10 +47,10 @@ namespace ElviVo {
 					serializer.Serialize(sw, keyListList);
 				}
 			}catch(Exception ex) {
-				Exception = ex.Message;
+				errmsg = ex.Message;
 			}
-			if (!string.IsNullOrEmpty(Exception)) {
-				System.Windows.MessageBox.Show(Exception);
+			if (!string.IsNullOrEmpty(errmsg)) {
+				System.Windows.MessageBox.Show(errmsg);
 			}
 		}
 	}

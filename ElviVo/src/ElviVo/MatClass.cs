@@ -142,8 +142,7 @@ namespace ElviVo
                 ofd.DefaultExt = ".xml";
                 ofd.Filter = "*.xml|*.xml";
 
-                var res = ofd.ShowDialog();
-                if (res == false) return false;
+                if (ofd.ShowDialog() == false) return false;
 
                 fs = new System.IO.FileStream(ofd.FileName, System.IO.FileMode.Open);
             }
@@ -151,8 +150,8 @@ namespace ElviVo
             {
                 using (fs)
                 {
-                    var sw = new System.IO.StreamReader(fs);
-                    buffer = (List<string>)serializer.Deserialize(sw);
+                    var sr = new System.IO.StreamReader(fs);
+                    buffer = (List<string>)serializer.Deserialize(sr);
                 }
             }
             catch (System.IO.FileNotFoundException)
@@ -173,14 +172,13 @@ namespace ElviVo
                 }
                 else
                 {
-                    SaveFileDialog ofd = new SaveFileDialog();
-                    ofd.DefaultExt = ".xml";
-                    ofd.Filter = "*.xml|*.xml";
+                    SaveFileDialog sfd = new SaveFileDialog();
+                    sfd.DefaultExt = ".xml";
+                    sfd.Filter = "*.xml|*.xml";
 
-                    var res = ofd.ShowDialog();
-                    if (res == false) return;
+                    if (sfd.ShowDialog() == false) return;
 
-                    fs = new System.IO.FileStream(ofd.FileName, System.IO.FileMode.Create);
+                    fs = new System.IO.FileStream(sfd.FileName, System.IO.FileMode.Create);
                 }
                 using (fs)
                 {

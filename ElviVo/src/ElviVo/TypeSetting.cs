@@ -50,7 +50,7 @@ namespace ElviVo {
 		}
 
 		public async Task TypeSettingWrite() {
-			string Exception = string.Empty;
+			string errmsg = string.Empty;
 			try {
 				var serializer = new XmlSerializer(typeof(TypeSettingOrg));
 				var fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory + "TypeSetting.xml", FileMode.Create);
@@ -59,9 +59,9 @@ namespace ElviVo {
 					serializer.Serialize(sw, this.typeSettingOrg);
 				}
 			}catch(Exception ex) {
-				Exception = ex.Message;
+				errmsg = ex.Message;
 			}
-			var result = string.IsNullOrEmpty(Exception);
+			var result = string.IsNullOrEmpty(errmsg);
 		}
 	}
 }

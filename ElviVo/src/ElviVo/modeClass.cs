@@ -23,18 +23,18 @@ namespace ElviVo
         }
         public ModeClass()
         {
-            ModeOrg mp = new ModeOrg();
-            mp.name = "FullScreenLandscape";
-            Mode.Add(mp);
+            ModeOrg org = new ModeOrg();
+            org.name = "FullScreenLandscape";
+            Mode.Add(org);
         }
         public void CopyTo(ModeClass toClass)
         {
             toClass.Mode = new List<ModeOrg>();
-            foreach(ModeOrg m in Mode)
+            foreach(ModeOrg org in Mode)
             {
-                ModeOrg weMp = new ModeOrg();
-                m.CopyTo(weMp);
-                toClass.Mode.Add(weMp);
+                ModeOrg copy = new ModeOrg();
+                org.CopyTo(copy);
+                toClass.Mode.Add(copy);
             }
             ModeCurr.CopyTo(toClass.ModeCurr);
         }

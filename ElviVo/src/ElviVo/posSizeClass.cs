@@ -34,28 +34,28 @@ namespace ElviVo
         }
         public void first(string nm, double posX,double posY,double width,double height)
         {
-            PosSizeBase p= new PosSizeBase();
-            p.name = nm;
-            p.posSize.posX = posX;
-            p.posSize.posY = posY;
-            p.posSize.width = width;
-            p.posSize.height = height;
-            PosSize.Add(p);
+            PosSizeBase pos= new PosSizeBase();
+            pos.name = nm;
+            pos.posSize.posX = posX;
+            pos.posSize.posY = posY;
+            pos.posSize.width = width;
+            pos.posSize.height = height;
+            PosSize.Add(pos);
         }
         public void CopyTo(PosSizeClass dst)
         {
-            foreach (PosSizeBase p in this.PosSize)
+            foreach (PosSizeBase pos in this.PosSize)
             {
-                PosSizeBase ps = new PosSizeBase();
-                ps.name = p.name;
-                PosSizeOrg po = p.posSize;
-                PosSizeOrg pa = new PosSizeOrg();
-                pa.posX = po.posX;
-                pa.posY = po.posY;
-                pa.width = po.width;
-                pa.height = po.height;
-                ps.posSize = pa;
-                dst.PosSize.Add(ps);
+                PosSizeBase copy = new PosSizeBase();
+                copy.name = pos.name;
+                PosSizeOrg org = pos.posSize;
+                PosSizeOrg orgCopy = new PosSizeOrg();
+                orgCopy.posX = org.posX;
+                orgCopy.posY = org.posY;
+                orgCopy.width = org.width;
+                orgCopy.height = org.height;
+                copy.posSize = orgCopy;
+                dst.PosSize.Add(copy);
             }
         }
         public bool SameAs(PosSizeClass dst)
@@ -65,18 +65,18 @@ namespace ElviVo
                 return false;
             }
             int index = 0;
-            foreach(PosSizeBase p in PosSize)
+            foreach(PosSizeBase pos in PosSize)
             {
-                PosSizeBase psb = dst.PosSize[index];
-                if (psb.name != p.name)
+                PosSizeBase dstPos = dst.PosSize[index];
+                if (dstPos.name != pos.name)
                 {
                     return false;
                 }
-                PosSizeOrg po = p.posSize;
-                if(psb.posSize.posX != po.posX
-                    || psb.posSize.posY != po.posY
-                    || psb.posSize.width != po.width
-                    || psb.posSize.height != po.height)
+                PosSizeOrg org = pos.posSize;
+                if(dstPos.posSize.posX != org.posX
+                    || dstPos.posSize.posY != org.posY
+                    || dstPos.posSize.width != org.width
+                    || dstPos.posSize.height != org.height)
                 {
                     return false;
                 }
@@ -105,8 +105,7 @@ namespace ElviVo
                 Microsoft.Win32.OpenFileDialog dlg = new Microsoft.Win32.OpenFileDialog();
                 dlg.DefaultExt = ".xml";
                 dlg.Filter = "*.xml|*.xml";
-                bool? result = dlg.ShowDialog();
-                if (result == false)
+                if (dlg.ShowDialog() == false)
                 {
                     return false;
                 }
@@ -142,8 +141,7 @@ namespace ElviVo
                     Microsoft.Win32.SaveFileDialog dlg = new Microsoft.Win32.SaveFileDialog();
                     dlg.DefaultExt = ".xml";
                     dlg.Filter = "*.xml|*.xml";
-                    bool? result = dlg.ShowDialog();
-                    if (result == false)
+                    if (dlg.ShowDialog() == false)
                     {
                         return;
                     }
