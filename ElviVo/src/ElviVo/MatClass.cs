@@ -115,12 +115,6 @@ namespace ElviVo
             return key;
         }
 
-        public async Task MatWerite(bool def)
-        {
-            await MatWriteOrg(def);
-        }
-
-
         private async Task<bool> MatReadOrg(bool def)
         {
             var serializer = new System.Xml.Serialization.XmlSerializer(typeof(List<string>));
