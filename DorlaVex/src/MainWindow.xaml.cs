@@ -133,7 +133,7 @@ namespace DorlaVex
         private int step = 0;
         private static UndoClass undo2 = new UndoClass();
 
-        public static MainWindow mainPage;
+        public static MainWindow mainWindow;
         private bool keyDownMode = true;
         private bool resize = false;
         private PosSizeClass posSize = new PosSizeClass();
@@ -435,7 +435,7 @@ namespace DorlaVex
                     btn.Tag = null;
                     btn.Background = new SolidColorBrush(SystemColors.ControlColor);
                 }
-                int i6 = 0;
+                int r6 = 0;
                 int l6 = 0;
                 int l1 = 0;
                 int l2 = 0;
@@ -447,7 +447,7 @@ namespace DorlaVex
                 int r3 = 0;
                 int r4 = 0;
                 int r5 = 0;
-                if (R6.Tag != null) i6 = 1;
+                if (R6.Tag != null) r6 = 1;
                 if (L6.Tag != null) l6 = 1;
                 if (L1.Tag != null) l1 = 1;
                 if (L2.Tag != null) l2 = 1;
@@ -460,8 +460,8 @@ namespace DorlaVex
                 if (R4.Tag != null) r4 = 1;
                 if (R5.Tag != null) r5 = 1;
 
-                lblOld.Text = matClass.inputMat[i6, l6, l1, l2, l3, l4, l5, r1, r2, r3, r4, r5];
-                txtNew.Text = matClass.makeMat[i6, l6, l1, l2, l3, l4, l5, r1, r2, r3, r4, r5];
+                lblOld.Text = matClass.inputMat[r6, l6, l1, l2, l3, l4, l5, r1, r2, r3, r4, r5];
+                txtNew.Text = matClass.makeMat[r6, l6, l1, l2, l3, l4, l5, r1, r2, r3, r4, r5];
                 return;
             }
 
@@ -811,7 +811,7 @@ namespace DorlaVex
 
             await matClass.MatRead(true);
 
-            mainPage = this;
+            mainWindow = this;
 
             iL1 = 0;
             iL2 = 0;
@@ -1277,7 +1277,7 @@ namespace DorlaVex
         }
         private void txtNew_LostFocus(object sender, RoutedEventArgs e)
         {
-            int i6 = 0;
+            int r6 = 0;
             int l6 = 0;
             int l1 = 0;
             int l2 = 0;
@@ -1289,7 +1289,7 @@ namespace DorlaVex
             int r3 = 0;
             int r4 = 0;
             int r5 = 0;
-            if (R6.Tag != null) i6 = 1;
+            if (R6.Tag != null) r6 = 1;
             if (L6.Tag != null) l6 = 1;
             if (L1.Tag != null) l1 = 1;
             if (L2.Tag != null) l2 = 1;
@@ -1302,7 +1302,7 @@ namespace DorlaVex
             if (R4.Tag != null) r4 = 1;
             if (R5.Tag != null) r5 = 1;
 
-            matClass.makeMat[i6, l6, l1, l2, l3, l4, l5, r1, r2, r3, r4, r5] = txtNew.Text;
+            matClass.makeMat[r6, l6, l1, l2, l3, l4, l5, r1, r2, r3, r4, r5] = txtNew.Text;
 
 
         }
@@ -1707,23 +1707,23 @@ namespace DorlaVex
 
         private void onDragDelta(object sender, DragDeltaEventArgs e)
         {
-            Canvas thm = null;
+            Canvas cvs = null;
             switch (((Thumb)sender).Name)
             {
                 case ("ThumbRhand"):
-                    thm = Rhand;
+                    cvs = Rhand;
                     break;
                 case ("ThumbLhand"):
-                    thm = Lhand;
+                    cvs = Lhand;
                     break;
 
             }
-            double y = thm.Height + e.VerticalChange;
-            double x = thm.Width + e.HorizontalChange;
+            double y = cvs.Height + e.VerticalChange;
+            double x = cvs.Width + e.HorizontalChange;
             if (x >= 0 && y >= 0)
             {
-                thm.Width = x;
-                thm.Height = y;
+                cvs.Width = x;
+                cvs.Height = y;
             }
 
         }

@@ -53,7 +53,7 @@ namespace ElviVo
         private int iR6 = 0;
         private int step = 0;
 
-        public static MainWindow mainPage = null;
+        public static MainWindow mainWindow = null;
         bool resize = false;
         bool inputMode = true;
 
@@ -263,7 +263,7 @@ namespace ElviVo
             }
         }
 
-        private void DispatcherTimer_Tick(Object sendet, EventArgs e)
+        private void DispatcherTimer_Tick(Object sender, EventArgs e)
         {
             int p;
             p = rnd.Next(keyListOrg.keyList.Count());
@@ -291,13 +291,13 @@ namespace ElviVo
         }
         private async void GetFirst()
         {
-            PosSizeClass posSizeDef = new PosSizeClass();
-            posSize.CopyTo(posSizeDef);
+            PosSizeClass posSizeBak = new PosSizeClass();
+            posSize.CopyTo(posSizeBak);
 
             if (!await posSize.PosSizeRead(true))
             {
                 posSize = new PosSizeClass();
-                posSizeDef.CopyTo(posSize);
+                posSizeBak.CopyTo(posSize);
             }
 
             await keyList.KeyListRead();
@@ -597,9 +597,9 @@ namespace ElviVo
                     btn.Tag = null;
                     btn.Background = new SolidColorBrush(SystemColors.ControlColor);
                 }
-                int rst6 = 0, lst6 = 0, l1 = 0, l2 = 0, l3 = 0, l4 = 0, l5 = 0, r1 = 0, r2 = 0, r3 = 0, r4 = 0, r5 = 0;
-                if (R6.Tag != null) rst6 = 1;
-                if (L6.Tag != null) lst6 = 1;
+                int r6 = 0, l6 = 0, l1 = 0, l2 = 0, l3 = 0, l4 = 0, l5 = 0, r1 = 0, r2 = 0, r3 = 0, r4 = 0, r5 = 0;
+                if (R6.Tag != null) r6 = 1;
+                if (L6.Tag != null) l6 = 1;
                 if (L1.Tag != null) l1 = 1;
                 if (L2.Tag != null) l2 = 1;
                 if (L3.Tag != null) l3 = 1;
@@ -611,8 +611,8 @@ namespace ElviVo
                 if (R4.Tag != null) r4 = 1;
                 if (R5.Tag != null) r5 = 1;
 
-                lblOld.Text = matClass.inputMat[rst6, lst6, l1, l2, l3, l4, l5, r1, r2, r3, r4, r5];
-                txtNew.Text = matClass.makeMat[rst6, lst6, l1, l2, l3, l4, l5, r1, r2, r3, r4, r5];
+                lblOld.Text = matClass.inputMat[r6, l6, l1, l2, l3, l4, l5, r1, r2, r3, r4, r5];
+                txtNew.Text = matClass.makeMat[r6, l6, l1, l2, l3, l4, l5, r1, r2, r3, r4, r5];
                 return;
             }
 
@@ -863,7 +863,7 @@ namespace ElviVo
             posSizeFirst(R5);
             posSizeFirst(R6);
             await matClass.MatRead(true);
-            mainPage = this;
+            mainWindow = this;
             iL1 = 0;
             iL2 = 0;
             iL3 = 0;
@@ -988,15 +988,15 @@ namespace ElviVo
 
         private async Task sizeChangeLoad(bool def)
         {
-            PosSizeClass posSizeDef = new PosSizeClass();
-            posSize.CopyTo(posSizeDef);
+            PosSizeClass posSizeBak = new PosSizeClass();
+            posSize.CopyTo(posSizeBak);
 
             String st = stateMode;
 
             if (! await posSize.PosSizeRead(def))
             {
                 posSize = new PosSizeClass();
-                posSizeDef.CopyTo(posSize);
+                posSizeBak.CopyTo(posSize);
             }
 
             String stLoaded = stateMode;
@@ -1276,9 +1276,9 @@ namespace ElviVo
 
         private void txtNew_LostFocus(object sender, RoutedEventArgs e)
         {
-            int rst6 = 0, lst6 = 0, l1 = 0, l2 = 0, l3 = 0, l4 = 0, l5 = 0, r1 = 0, r2 = 0, r3 = 0, r4 = 0, r5 = 0;
-            if (R6.Tag != null) rst6 = 1;
-            if (L6.Tag != null) lst6 = 1;
+            int r6 = 0, l6 = 0, l1 = 0, l2 = 0, l3 = 0, l4 = 0, l5 = 0, r1 = 0, r2 = 0, r3 = 0, r4 = 0, r5 = 0;
+            if (R6.Tag != null) r6 = 1;
+            if (L6.Tag != null) l6 = 1;
             if (L1.Tag != null) l1 = 1;
             if (L2.Tag != null) l2 = 1;
             if (L3.Tag != null) l3 = 1;
@@ -1289,7 +1289,7 @@ namespace ElviVo
             if (R3.Tag != null) r3 = 1;
             if (R4.Tag != null) r4 = 1;
             if (R5.Tag != null) r5 = 1;
-            matClass.makeMat[rst6, lst6, l1, l2, l3, l4, l5, r1, r2, r3, r4, r5] = txtNew.Text;
+            matClass.makeMat[r6, l6, l1, l2, l3, l4, l5, r1, r2, r3, r4, r5] = txtNew.Text;
 
         }
 
@@ -1718,29 +1718,29 @@ namespace ElviVo
 
         private void onDragDelta(object sender, System.Windows.Controls.Primitives.DragDeltaEventArgs e)
         {
-            Canvas thumbOrg = null;
+            Canvas cvs = null;
 
 
             switch (((Thumb)sender).Name)
             {
                 case "ThumbRhand":
-                    thumbOrg = Rhand;
+                    cvs = Rhand;
                     break;
                 case "ThumbLhand":
-                    thumbOrg = Lhand;
+                    cvs = Lhand;
                     break;
             }
 
-            double _y = thumbOrg.Height; ;
-            double _x = thumbOrg.Width;
+            double _y = cvs.Height; ;
+            double _x = cvs.Width;
 
             _y = _y + e.VerticalChange;
             _x = _x + e.HorizontalChange;
 
             if (_x >= 0 && _y >= 0)
             {
-                thumbOrg.Width = _x;
-                thumbOrg.Height = _y;
+                cvs.Width = _x;
+                cvs.Height = _y;
             }
         }
 
@@ -1842,74 +1842,74 @@ namespace ElviVo
 
         private void onDragDeltaPos(object sender, System.Windows.Controls.Primitives.DragDeltaEventArgs e)
         {
-            Canvas offset = null;
-            Button offsetBtn = null;
+            Canvas cvs = null;
+            Button btn = null;
 
             switch (((Thumb)sender).Name)
             {
                 case "ThumbPosRhand":
-                    offset = Rhand;
+                    cvs = Rhand;
                     break;
                 case "ThumbPosLhand":
-                    offset = Lhand;
+                    cvs = Lhand;
                     break;
                 case "ThumbPosR1":
-                    offsetBtn = R1;
+                    btn = R1;
                     break;
                 case "ThumbPosR2":
-                    offsetBtn = R2;
+                    btn = R2;
                     break;
                 case "ThumbPosR3":
-                    offsetBtn = R3;
+                    btn = R3;
                     break;
                 case "ThumbPosR4":
-                    offsetBtn = R4;
+                    btn = R4;
                     break;
                 case "ThumbPosR5":
-                    offsetBtn = R5;
+                    btn = R5;
                     break;
                 case "ThumbPosR6":
-                    offsetBtn = R6;
+                    btn = R6;
                     break;
                 case "ThumbPosL1":
-                    offsetBtn = L1;
+                    btn = L1;
                     break;
                 case "ThumbPosL2":
-                    offsetBtn = L2;
+                    btn = L2;
                     break;
                 case "ThumbPosL3":
-                    offsetBtn = L3;
+                    btn = L3;
                     break;
                 case "ThumbPosL4":
-                    offsetBtn = L4;
+                    btn = L4;
                     break;
                 case "ThumbPosL5":
-                    offsetBtn = L5;
+                    btn = L5;
                     break;
                 case "ThumbPosL6":
-                    offsetBtn = L6;
+                    btn = L6;
                     break;
             }
 
 
-            if (offsetBtn == null)
+            if (btn == null)
             {
 
-                double _tmpPositionUpDown = Canvas.GetTop(offset) + e.VerticalChange;
-                double _tmpPositionLeftRight = Canvas.GetLeft(offset) + e.HorizontalChange;
+                double _tmpPositionUpDown = Canvas.GetTop(cvs) + e.VerticalChange;
+                double _tmpPositionLeftRight = Canvas.GetLeft(cvs) + e.HorizontalChange;
 
 
-                Canvas.SetLeft(offset, _tmpPositionLeftRight);
-                Canvas.SetTop(offset, _tmpPositionUpDown);
+                Canvas.SetLeft(cvs, _tmpPositionLeftRight);
+                Canvas.SetTop(cvs, _tmpPositionUpDown);
             }
             else
             {
-                double _tmpPositionUpDown = Canvas.GetTop(offsetBtn) + e.VerticalChange;
-                double _tmpPositionLeftRight = Canvas.GetLeft(offsetBtn) + e.HorizontalChange;
+                double _tmpPositionUpDown = Canvas.GetTop(btn) + e.VerticalChange;
+                double _tmpPositionLeftRight = Canvas.GetLeft(btn) + e.HorizontalChange;
 
 
-                Canvas.SetLeft(offsetBtn, _tmpPositionLeftRight);
-                Canvas.SetTop(offsetBtn, _tmpPositionUpDown);
+                Canvas.SetLeft(btn, _tmpPositionLeftRight);
+                Canvas.SetTop(btn, _tmpPositionUpDown);
                 Canvas.SetLeft((Thumb)sender, Canvas.GetLeft((Thumb)sender) + e.HorizontalChange);
                 Canvas.SetTop((Thumb)sender, Canvas.GetTop((Thumb)sender) + e.VerticalChange);
             }
