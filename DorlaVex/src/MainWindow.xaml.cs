@@ -116,6 +116,7 @@ namespace DorlaVex
 
         private const int VK_SHIFT = 0x10;
         private const int VK_CONTROL = 0x11;
+        private const int VK_SPACE = 0x20;
 
         private int iL1 = 0;
         private int iL2 = 0;
@@ -518,7 +519,7 @@ namespace DorlaVex
                             {
                                 undo.kanaHenkan = true;
                             }
-                            keyDwn(MOUSEEVENTF_MIDDLEDOWN);
+                            keyDwn(VK_SPACE);
                             break;
 
                         case "s←1":
@@ -615,7 +616,7 @@ namespace DorlaVex
 
             input[0].type = INPUT_KEYBOARD;  //INPUT_KEYBOARDに設
             input[0].u.ki.wScan = key; //スキャンコードを設
-            input[0].u.ki.dwFlags = 0x0004;  //ユニコード文字送
+            input[0].u.ki.dwFlags = KEYEVENTF_UNICODE;  //ユニコード文字送
             input[0].u.ki.dwExtraInfo = IntPtr.Zero;  //追加情
             input[0].u.ki.time = 0;         //タイムスタンプ
             SendInput(1, ref input[0], Marshal.SizeOf(input[0]));
@@ -1741,8 +1742,8 @@ namespace DorlaVex
 
         private void onDragDeltaF(object sender, DragDeltaEventArgs e)
         {
-            Button btn = new Button(); ;
-            Thumb thmP = new Thumb(); ;
+            Button btn = new Button();
+            Thumb thmP = new Thumb();
             switch (((Thumb)sender).Name)
             {
                 case ("ThumbClose"):

@@ -192,9 +192,7 @@ namespace ElviVo
 
         private void keyPaint(string st)
         {
-            MatClass.matKey key = new MatClass.matKey();
-
-            key = matClass.keySet(st);
+            MatClass.matKey key = matClass.keySet(st);
 
             keyPaintSub(L1, key.L1);
             keyPaintSub(L2, key.L2);
@@ -213,9 +211,7 @@ namespace ElviVo
 
         private void keyPaintOneHandOne(string st, ModeClass.HandMode handMode)
         {
-            MatClass.matKey key = new MatClass.matKey();
-
-            key = matClass.keySet(st);
+            MatClass.matKey key = matClass.keySet(st);
 
             if (handMode == ModeClass.HandMode.Left )
             {
@@ -239,9 +235,7 @@ namespace ElviVo
 
         private void keyPaintOneHandTwo(string st, ModeClass.HandMode handMode)
         {
-            MatClass.matKey key = new MatClass.matKey();
-
-            key = matClass.keySet(st);
+            MatClass.matKey key = matClass.keySet(st);
 
             if (handMode == ModeClass.HandMode.Left)
             {
@@ -1731,7 +1725,7 @@ namespace ElviVo
                     break;
             }
 
-            double _y = cvs.Height; ;
+            double _y = cvs.Height;
             double _x = cvs.Width;
 
             _y = _y + e.VerticalChange;
