@@ -416,8 +416,6 @@ namespace DorlaVex
 
         private async void Btn_TouchUp(object sender, TouchEventArgs e)
         {
-            bool rtn = true;
-
             if (keyMode)
             {
                 Button btn = sender as Button;
