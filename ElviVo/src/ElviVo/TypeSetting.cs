@@ -61,7 +61,6 @@ namespace ElviVo {
 			}catch(Exception ex) {
 				errmsg = ex.Message;
 			}
-			var result = string.IsNullOrEmpty(errmsg);
 		}
 	}
 }
